@@ -6,7 +6,7 @@ using System.Data;
 using System.Windows.Forms;
 using System.Drawing.Printing;
 
-using QlmLicenseLib;
+using InteractiveStudios.QlmLicenseLib;
 
 namespace CouponKeeper
 {
@@ -798,7 +798,7 @@ namespace CouponKeeper
                     RCoupon.UpdateListCouponStatus(1,_list.ListID);  
 
                     formDirty = false;
-                    cmdDelete.Enabled = true;
+                    cmdDeleteList.Enabled = true;
 
                     MessageBox.Show("You shopping list has been saved", "List Saved", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     
@@ -834,7 +834,7 @@ namespace CouponKeeper
 
         private void SaveList()
         {
-
+            cmdSave_Click(this, EventArgs.Empty);
         }
 
         private void cmdNewList_Click(object sender, System.EventArgs e)

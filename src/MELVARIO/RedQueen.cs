@@ -93,9 +93,8 @@ namespace MELVARIO
             RegistryKey RK = null;
             try
             {
-                // An empty machine name makes OpenRemoteBaseKey open the local HKEY_LOCAL_MACHINE
-                // hive. Both values are read from that hive under SUBKEY.
-                RK = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, "");
+                // Both values are read from the local HKEY_LOCAL_MACHINE hive under SUBKEY.
+                RK = Registry.LocalMachine;
                 if (RegUtils.KeyValueExists(RK, SUBKEY, "License"))
                 {
                     string rv = RegUtils.ReadRegistryValue(RK, SUBKEY, "License").ToString();
@@ -133,7 +132,7 @@ namespace MELVARIO
             RegistryKey RK = null;
             try
             {
-                RK = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, "");
+                RK = Registry.LocalMachine;
                 RegUtils.writeToRegistry(RK, SUBKEY, "License", key);
                 RegUtils.writeToRegistry(RK, SUBKEY, "Username", username);
             }
