@@ -873,6 +873,10 @@ namespace CouponKeeper
             // then.
             activeListID = 0;
             cmdDeleteList.Enabled = false;
+
+            // Every item is gone, so nothing is left unsaved and no coupon stays reserved.
+            formDirty = false;
+            usedCoupons.Clear();
         }
 
         private void cmdDeleteList_Click(object sender, System.EventArgs e)

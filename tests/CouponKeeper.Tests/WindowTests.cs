@@ -178,15 +178,20 @@ namespace CouponKeeper.Tests
         }
 
         [Fact]
-        public void NewListAsksBeforeDroppingChanges()
+        public void NewListAsksBeforeDroppingChangesAndLeavesNoneBehind()
         {
+            Db.Coupon("Milk 50c", "milk", Db.Day);
             ShoppingList form = Ui.Show(new ShoppingList());
-            Add(form, "bread");
+            AddWithCoupon(form, "milk", 0);
             Assert.Equal(new[] { "Lose Changes" }, Ui.Answering(() => Ui.Click(form, "cmdNewList"), "No"));
             Assert.Single(Ui.Rows(Ui.Get<ListView>(form, "lstItems")));
             Ui.Answering(() => Ui.Click(form, "cmdNewList"), "Yes");
             Assert.Empty(Ui.Rows(Ui.Get<ListView>(form, "lstItems")));
-            form.Dispose();
+
+            Type(form, "milk", "1");
+            Assert.Equal(new[] { "Milk 50c|" + day }, Ui.Rows(Ui.Get<ListView>(form, "lstCoupons")));
+            Assert.Empty(Ui.Answering(() => Ui.Click(form, "cmdClose"), "Yes"));
+            Assert.False(form.Visible);
         }
 
         [Fact]
