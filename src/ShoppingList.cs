@@ -90,6 +90,8 @@ namespace CouponKeeper
                     y+= 30;
                 }
 
+                Font16Bold.Dispose();
+                Font12.Dispose();
             }
             catch(Exception err)
             {
@@ -171,7 +173,11 @@ namespace CouponKeeper
 
                 foreach (DataRow row in stores.Tables[0].Select())
                 {
-                    lstStore.Items.Add(row["storeName"].ToString());
+                    // GET_STORES gives a store once per list, so each name is added only once.
+                    if (!lstStore.Items.Contains(row["storeName"].ToString()))
+                    {
+                        lstStore.Items.Add(row["storeName"].ToString());
+                    }
                 }
 
              }
@@ -666,6 +672,7 @@ namespace CouponKeeper
                     
                   
                 }
+                formDirty = true;
             }
             else
             {
@@ -889,6 +896,11 @@ namespace CouponKeeper
                 {
                     result = MessageBox.Show("Do you want to change the coupons associated with this list back to 'Unused'?", "Revert Coupon Status", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
 
+                    // Cancel stops the delete. No keeps the coupons used and deletes the list.
+                    if (result == DialogResult.Cancel)
+                    {
+                        return;
+                    }
                     if (result == DialogResult.Yes)
                     {
                         // Revert coupon status before the items are deleted, since the update

@@ -215,6 +215,7 @@ namespace CouponKeeper
 			ShoppingList shlist = new ShoppingList();
 			shlist.ActiveListID = listID;
 			shlist.ShowDialog();
+			shlist.Dispose();
 		}
 
 	}

@@ -162,7 +162,8 @@ namespace CouponKeeper.Tests
 
             ShoppingList form = Ui.Show(new ShoppingList { ActiveListID = first });
             Assert.Equal(new[] { "Confirm Delete" }, Ui.Answering(() => Ui.Click(form, "cmdDeleteList"), "No"));
-            Assert.Equal(2L, Count("tblList"));
+            Assert.Equal(new[] { "Confirm Delete", "Revert Coupon Status" }, Ui.Answering(() => Ui.Click(form, "cmdDeleteList"), "Yes", "Cancel"));
+            Assert.Equal((2L, 1), (Count("tblList"), Db.Scalar("SELECT used FROM tblCoupon WHERE couponID=" + milk)));
             Assert.Equal(new[] { "Confirm Delete", "Revert Coupon Status", "Delete List" }, Ui.Answering(() => Ui.Click(form, "cmdDeleteList"), "Yes", "Yes"));
             Assert.Equal(0, Db.Scalar("SELECT used FROM tblCoupon WHERE couponID=" + milk));
             Assert.Equal(0L, Count("tblListItem WHERE listID=" + first));
@@ -206,6 +207,12 @@ namespace CouponKeeper.Tests
             Assert.False(form.Visible);
             Assert.Equal("Aldi", Db.Scalar("SELECT storeName FROM tblList"));
             Assert.Equal("bread", Db.Scalar("SELECT itemName FROM tblListItem"));
+
+            form = Ui.Show(new ShoppingList { ActiveListID = (int)Db.Scalar("SELECT listID FROM tblList") });
+            Ui.Get<ListView>(form, "lstItems").Items[0].Selected = true;
+            Ui.Click(form, "cmdDelete");
+            Assert.Equal(new[] { "Unsaved Changes" }, Ui.Answering(() => Ui.Click(form, "cmdClose"), "Cancel"));
+            form.Dispose();
 
             form = Ui.Show(new ShoppingList());
             Add(form, "tea");
