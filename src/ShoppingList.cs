@@ -10,7 +10,7 @@ using InteractiveStudios.QlmLicenseLib;
 
 namespace CouponKeeper
 {
-	public class ShoppingList : BaseClas
+	public class ShoppingList : BaseForm
 	{
 		private System.Windows.Forms.GroupBox groupBox1;
 		private System.Windows.Forms.GroupBox groupBox2;

@@ -9,7 +9,7 @@ namespace CouponKeeper
 	/// <summary>
 	/// Summary description for ShoppingLists.
 	/// </summary>
-	public class ShoppingLists : BaseClas
+	public class ShoppingLists : BaseForm
 	{
 		#region private props		
 		

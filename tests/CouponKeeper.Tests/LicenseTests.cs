@@ -51,7 +51,7 @@ namespace CouponKeeper.Tests
             comboBox.Items.Add(new ListBoxItem("Dairy", 3));
             comboBox.Items.Add(new ListBoxItem("Bakery", 7));
             comboBox.SelectedIndex = 1;
-            Assert.Equal(("Bakery", (object)7), (comboBox.GetItemText(comboBox.SelectedItem), new BaseClas().ListBoxItemValue(comboBox)));
+            Assert.Equal(("Bakery", (object)7), (comboBox.GetItemText(comboBox.SelectedItem), new BaseForm().ListBoxItemValue(comboBox)));
         }
     }
 }

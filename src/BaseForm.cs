@@ -7,7 +7,7 @@ namespace CouponKeeper
 	/// <summary>
 	/// Base form for the app's windows, giving them a shared error dialog and a combo box helper.
 	/// </summary>
-	public class BaseClas : Form
+	public class BaseForm : Form
 	{
 
         public void Error(Exception e)
