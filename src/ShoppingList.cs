@@ -28,7 +28,7 @@ namespace CouponKeeper
 		private System.Windows.Forms.Button cmdPrint;
 		private System.Windows.Forms.ToolTip toolTip1;
 		private System.Windows.Forms.Button cmdSave;
-		private System.Windows.Forms.Button button2;
+		private System.Windows.Forms.Button cmdAddCoupon;
 		private System.Windows.Forms.Button cmdAddItem;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.MaskedTextBox qty;
@@ -231,7 +231,7 @@ namespace CouponKeeper
             this.cmdClose = new System.Windows.Forms.Button();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.cmdSave = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
+            this.cmdAddCoupon = new System.Windows.Forms.Button();
             this.cmdAddItem = new System.Windows.Forms.Button();
             this.errorProvider1 = new System.Windows.Forms.ErrorProvider(this.components);
             this.groupBox4 = new System.Windows.Forms.GroupBox();
@@ -435,15 +435,15 @@ namespace CouponKeeper
             this.cmdSave.UseVisualStyleBackColor = true;
             this.cmdSave.Click += new System.EventHandler(this.cmdSave_Click);
             // 
-            // button2
+            // cmdAddCoupon
             // 
-            this.button2.Location = new System.Drawing.Point(109, 128);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(105, 23);
-            this.button2.TabIndex = 3;
-            this.button2.Text = "Add with Coupon";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new System.EventHandler(this.button2_Click);
+            this.cmdAddCoupon.Location = new System.Drawing.Point(109, 128);
+            this.cmdAddCoupon.Name = "cmdAddCoupon";
+            this.cmdAddCoupon.Size = new System.Drawing.Size(105, 23);
+            this.cmdAddCoupon.TabIndex = 3;
+            this.cmdAddCoupon.Text = "Add with Coupon";
+            this.cmdAddCoupon.UseVisualStyleBackColor = true;
+            this.cmdAddCoupon.Click += new System.EventHandler(this.cmdAddCoupon_Click);
             // 
             // cmdAddItem
             // 
@@ -508,7 +508,7 @@ namespace CouponKeeper
             this.Controls.Add(this.cmdNewList);
             this.Controls.Add(this.cmdDeleteList);
             this.Controls.Add(this.groupBox4);
-            this.Controls.Add(this.button2);
+            this.Controls.Add(this.cmdAddCoupon);
             this.Controls.Add(this.cmdAddItem);
             this.Controls.Add(this.cmdSave);
             this.Controls.Add(this.cmdClose);
@@ -569,7 +569,7 @@ namespace CouponKeeper
 
         }
 
-        private void button2_Click(object sender, System.EventArgs e)
+        private void cmdAddCoupon_Click(object sender, System.EventArgs e)
         {
             if(lstCoupons.SelectedItems.Count == 0)
             {

@@ -113,7 +113,7 @@ namespace CouponKeeper
             this.cmdClose.TabIndex = 2;
             this.cmdClose.Text = "Close";
             this.cmdClose.UseVisualStyleBackColor = true;
-            this.cmdClose.Click += new System.EventHandler(this.button3_Click);
+            this.cmdClose.Click += new System.EventHandler(this.cmdClose_Click);
             // 
             // ShoppingLists
             // 
@@ -136,7 +136,7 @@ namespace CouponKeeper
 		#endregion
 
 
-		private void button3_Click(object sender, System.EventArgs e)
+		private void cmdClose_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
 		}

@@ -39,7 +39,7 @@ namespace CouponKeeper.Tests
         {
             Type(form, name, "2");
             Ui.Get<ListView>(form, "lstCoupons").Items[coupon].Selected = true;
-            Ui.Click(form, "button2");
+            Ui.Click(form, "cmdAddCoupon");
         }
 
         static object Count(string sql)
@@ -79,11 +79,11 @@ namespace CouponKeeper.Tests
             Type(form, "Milk", "2");
             Assert.Equal(new[] { "Dairy deal|" + new DateTime(2026, 12, 20).ToShortDateString(), "Milk 50c|" + day }, Ui.Rows(coupons));
 
-            Assert.Equal(new[] { "Missing Coupon" }, Ui.Answering(() => Ui.Click(form, "button2")));
+            Assert.Equal(new[] { "Missing Coupon" }, Ui.Answering(() => Ui.Click(form, "cmdAddCoupon")));
             coupons.Items[1].Selected = true;
             Ui.Raise(form, "lstCoupons_MouseClick", null);
             Assert.Equal("Milk 50c details", Ui.Get<Label>(form, "lblCouponDetail").Text);
-            Ui.Click(form, "button2");
+            Ui.Click(form, "cmdAddCoupon");
             Type(form, "eggs", "6");
             coupons.Items[0].Selected = true;
             Ui.Raise(form, "lstCoupons_DoubleClick", EventArgs.Empty);
