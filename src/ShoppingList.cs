@@ -66,13 +66,13 @@ namespace CouponKeeper
         {
             try
             {
-                Font Font16Bold = new Font("Arial",18);
+                Font Font18 = new Font("Arial",18);
                 Font Font12 = new Font ("Arial",12);
 
                 // The title uses the combo box text, so a typed store name that is not in the list
                 // is printed too.
                 string storeText = "Shopping List - " + lstStore.Text;
-                e.Graphics.DrawString(storeText, Font16Bold, Brushes.Black, 25F, 50F);
+                e.Graphics.DrawString(storeText, Font18, Brushes.Black, 25F, 50F);
 
                 e.Graphics.DrawString("Item", Font12, Brushes.Black, 25F, 125F);
                 e.Graphics.DrawString("Qty", Font12, Brushes.Black, 400F, 125F);
@@ -90,7 +90,7 @@ namespace CouponKeeper
                     y+= 30;
                 }
 
-                Font16Bold.Dispose();
+                Font18.Dispose();
                 Font12.Dispose();
             }
             catch(Exception err)
